@@ -42,7 +42,7 @@ namespace LanneRo.OpenXml.ExcelOpers
                      {
                          dataCollector.RegisterVariable(col.ColumnName, dr.IsNull(col) ? null : dr[col]);
                      }
-                     List<object> list = new List<object>();
+                     List<object> list = new List<object>(new object[exportExcelColumnIdxs.Max() + 1]);
                      foreach (ExcelExportColumnInfo info in exportColumnInfos)
                      {
                          object valueObj = string.Empty;
@@ -54,7 +54,7 @@ namespace LanneRo.OpenXml.ExcelOpers
                                  valueObj = val.Value;
                              }
                          }
-                         list.Add(valueObj);
+                         list[info.ExcelColumnIndex] = valueObj;
                      }
                      return list;
                  };
@@ -262,6 +262,7 @@ namespace LanneRo.OpenXml.ExcelOpers
 
         private Row GetFormatRow(SheetData sheetData, List<Row> formatRowAfterRowList)
         {
+            Row formatRow = null;
             if (_formatRowIndex >= 0)
             {
                 //current data row index
@@ -271,7 +272,7 @@ namespace LanneRo.OpenXml.ExcelOpers
                 {
                     if (row.RowIndex.Value == rowIndex)
                     {
-                        return row;
+                        formatRow = row;
                     }
                     else if (row.RowIndex.Value > rowIndex)
                     {
@@ -279,7 +280,7 @@ namespace LanneRo.OpenXml.ExcelOpers
                     }
                 }
             }
-            return null;
+            return formatRow;
         }
 
         string GetCellReference(int colIndex, int rowIndex)

@@ -1,0 +1,7 @@
+namespace LanneRo.Serialization
+{
+    public class SerializerContext
+    {
+        public SerializerFactory Factory { get; } = new SerializerFactory();
+    }
+}
