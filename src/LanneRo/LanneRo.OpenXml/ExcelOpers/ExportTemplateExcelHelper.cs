@@ -31,6 +31,7 @@ namespace LanneRo.OpenXml.ExcelOpers
                 {
                     exportExcelColumnIdxs.Add(info.ExcelColumnIndex);
                 }
+                int rowValueCount = exportExcelColumnIdxs.Max() + 1;
 
                 getRowCellValueListFunc = drIdx =>
                  {
@@ -42,7 +43,7 @@ namespace LanneRo.OpenXml.ExcelOpers
                      {
                          dataCollector.RegisterVariable(col.ColumnName, dr.IsNull(col) ? null : dr[col]);
                      }
-                     List<object> list = new List<object>(new object[exportExcelColumnIdxs.Max() + 1]);
+                     List<object> list = new List<object>(new object[rowValueCount]);
                      foreach (ExcelExportColumnInfo info in exportColumnInfos)
                      {
                          object valueObj = string.Empty;
