@@ -93,6 +93,16 @@ namespace LanneRo.OpenXml.Tests
             Assert.Null(cells["B2"]);
             Assert.Equal("10", cells["C3"]);
             Assert.Equal("\"End\"", cells["A4"]);
+
+            var noFormatRow = new ExportTemplateExcelHelper { ExcelTemplatePath = Path.Combine(AppContext.BaseDirectory, "template.xlsx") };
+            string filename = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xlsx");
+            Assert.False(noFormatRow.Export(1, new[] { 0 }, filename, i => new List<object> { "Row" }));
+            File.Delete(filename);
+
+            var helper = new ExportTemplateExcelHelper { ExcelTemplatePath = noFormatRow.ExcelTemplatePath, FormatRowIndex = 1 };
+            string filenameWithoutDirectory = Guid.NewGuid() + ".xlsx";
+            Assert.True(helper.Export(1, new[] { 0 }, filenameWithoutDirectory, i => new List<object> { "Row" }));
+            File.Delete(filenameWithoutDirectory);
         }
 
         private static DataTable CreateDataTable()

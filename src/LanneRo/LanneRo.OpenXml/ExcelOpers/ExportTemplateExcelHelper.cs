@@ -88,7 +88,7 @@ namespace LanneRo.OpenXml.ExcelOpers
             if (filename != null && !string.Equals(_excelTemplatePath, filename, StringComparison.OrdinalIgnoreCase))
             {
                 string directory = System.IO.Path.GetDirectoryName(filename);
-                if (!System.IO.Directory.Exists(directory))
+                if (!string.IsNullOrEmpty(directory) && !System.IO.Directory.Exists(directory))
                 {
                     System.IO.Directory.CreateDirectory(directory);
                 }
@@ -123,6 +123,10 @@ namespace LanneRo.OpenXml.ExcelOpers
                 SheetData sheetData = ws.GetFirstChild<SheetData>();
                 List<Row> formatRowAfterRowList = new List<Row>();
                 Row formatRow = GetFormatRow(sheetData, formatRowAfterRowList);
+                if (formatRow == null)
+                {
+                    return false;
+                }
 
                 Row previousRow = formatRow;
                 uint currentDataRowIndex = formatRow.RowIndex.Value;
