@@ -73,8 +73,7 @@ namespace LanneRo.OpenXml.ExcelOpers
                     List<object> list = new List<object>();
                     foreach (DataColumn col in dataTable.Columns)
                     {
-                        object valueObj = dr.IsNull(col) ? string.Empty : (object)dr[col];
-                        list.Add(valueObj);
+                        list.Add(dr.IsNull(col) ? string.Empty : dr[col]);
                     }
                     return list;
                 };
@@ -163,8 +162,7 @@ namespace LanneRo.OpenXml.ExcelOpers
                     //!!!!!important: change child cell ref index which has same row index with new row
                     foreach (Cell cell in newRow.Elements<Cell>())
                     {
-                        string columnRowString = cell.CellReference;
-                        cell.CellReference = CompiledRegex.NATURAL_NUMBER_REGEX.Replace(columnRowString, rowIndexString);
+                        cell.CellReference = CompiledRegex.NATURAL_NUMBER_REGEX.Replace(cell.CellReference, rowIndexString);
                         newRowCellList.Add(cell);
                     }
 
@@ -193,8 +191,7 @@ namespace LanneRo.OpenXml.ExcelOpers
                     string rowIndexString = newRowIndex.ToString();
                     foreach (Cell cell in row.Elements<Cell>())
                     {
-                        string columnRowString = cell.CellReference;
-                        cell.CellReference = CompiledRegex.NATURAL_NUMBER_REGEX.Replace(columnRowString, rowIndexString);
+                        cell.CellReference = CompiledRegex.NATURAL_NUMBER_REGEX.Replace(cell.CellReference, rowIndexString);
 
                     }
                 }
@@ -290,7 +287,7 @@ namespace LanneRo.OpenXml.ExcelOpers
 
         string GetCellReference(int colIndex, int rowIndex)
         {
-            return GetExcelCol((decimal)colIndex) + (rowIndex + 1).ToString();
+            return GetExcelCol(colIndex) + (rowIndex + 1).ToString();
         }
 
         long GetExcelCol(string col)
@@ -319,7 +316,7 @@ namespace LanneRo.OpenXml.ExcelOpers
             StringBuilder sb = new StringBuilder();
             while (number > decimal.Zero)
             {
-                decimal current = (decimal)number % n26;
+                decimal current = number % n26;
                 if (current == decimal.Zero)
                 {
                     current = n26;
