@@ -211,8 +211,8 @@ namespace LanneRo.OpenXml.ExcelOpers
             else if (value is DateTime)
             {
                 DateTime dt = Convert.ToDateTime(value);
-                double oaDataTime = dt.ToOADate();
-                string valueString = oaDataTime.ToString(CultureInfo.InvariantCulture);
+                double oaDateTime = dt.ToOADate();
+                string valueString = oaDateTime.ToString(CultureInfo.InvariantCulture);
                 cell.CellValue = new CellValue(valueString);
                 cell.StyleIndex = 1U;
                 cell.DataType = null;
@@ -253,8 +253,8 @@ namespace LanneRo.OpenXml.ExcelOpers
 
         private bool IsNumberType(object value)
         {
-            if (value is int || value is double || value is Int64 || value is short
-                || value is float || value is byte || value is decimal || value is System.UInt64
+            if (value is int || value is double || value is long || value is short
+                || value is float || value is byte || value is decimal || value is ulong
                 || value is ushort || value is sbyte || value is uint)
             {
                 return true;
@@ -270,7 +270,7 @@ namespace LanneRo.OpenXml.ExcelOpers
                 //current data row index
                 uint rowIndex = (uint)_formatRowIndex + 1;
 
-                foreach (Row row in sheetData.Elements<DocumentFormat.OpenXml.Spreadsheet.Row>())
+                foreach (Row row in sheetData.Elements<Row>())
                 {
                     if (row.RowIndex.Value == rowIndex)
                     {
@@ -311,7 +311,7 @@ namespace LanneRo.OpenXml.ExcelOpers
 
         string GetExcelCol(decimal number)
         {
-            decimal n26 = new decimal(26);
+            decimal n26 = 26m;
             number++;
             StringBuilder sb = new StringBuilder();
             while (number > decimal.Zero)
@@ -321,7 +321,7 @@ namespace LanneRo.OpenXml.ExcelOpers
                 {
                     current = n26;
                 }
-                sb.Insert(0, (char)(current + new decimal(64)));
+                sb.Insert(0, (char)(current + 64m));
                 number = (number - current) / n26;
             }
             return sb.ToString();

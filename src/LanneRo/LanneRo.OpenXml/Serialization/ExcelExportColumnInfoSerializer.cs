@@ -11,7 +11,7 @@ namespace LanneRo.OpenXml.Serialization
         protected const string NODE_EXPR = "Expr";
         protected const string NODE_EXCEL_COLUMN_INDEX = "ExcelColumnIndex";
 
-        public override System.Type GetObjectType()
+        public override Type GetObjectType()
         {
             return typeof(ExcelExportColumnInfo);
         }
